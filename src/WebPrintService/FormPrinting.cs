@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Windows.Forms;
-using PeldaviaCom.Logging;
 
 namespace WebPrintService
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -26,9 +27,10 @@ namespace WebPrintService
             }
             else
             {
-                foreach(var sArg in sArgs)
+                foreach(var sArg in sArgs.Skip(1))
                 {
-                    // The executable path and any argument without a leading "/" or "-" are
+                    // The executable path (element zero, which under Mono is an absolute path
+                    // starting with "/") and any argument without a leading "/" or "-" are
                     // skipped; option names compare case-insensitively.
                     if(!sArg.StartsWith("/") && !sArg.StartsWith("-")) continue;
                     string sOpt = sArg.Remove(0, 1);
@@ -45,7 +47,7 @@ namespace WebPrintService
                         // Stopping talks to the running server over Remoting; a failing Stop call
                         // is ignored so the helper still exits.
                         WebPrintRemoting.InitializeClient("localhost");
-                        WebPrintServer server = WebPrintRemoting.GetServer("localhost", "GarnebexWebPrint");
+                        WebPrintServer server = WebPrintRemoting.GetServer("localhost", "CivWebPrint");
                         if(server != null)
                         {
                             try
@@ -114,7 +116,7 @@ namespace WebPrintService
         public static void RunConfig(bool preload = false)
         {
             WebPrintRemoting.InitializeClient("localhost");
-            WebPrintServer server = WebPrintRemoting.GetServer("localhost", "GarnebexWebPrint");
+            WebPrintServer server = WebPrintRemoting.GetServer("localhost", "CivWebPrint");
             if(server != null)
             {
                 try

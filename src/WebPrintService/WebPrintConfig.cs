@@ -31,7 +31,7 @@ namespace WebPrintService
         {
             if (string.IsNullOrEmpty(xmlPath))
             {
-                xmlPath = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "WebPrintService.xml");
+                xmlPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebPrintService.xml");
             }
             using (var stream = new FileStream(xmlPath, FileMode.Create))
             {
@@ -47,7 +47,7 @@ namespace WebPrintService
         {
             if (string.IsNullOrEmpty(xmlPath))
             {
-                xmlPath = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "WebPrintService.xml");
+                xmlPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebPrintService.xml");
             }
             if (!File.Exists(xmlPath))
                 return new WebPrintConfig();

@@ -9,7 +9,6 @@ using System.Security.Principal;
 using System.Threading;
 using System.Web;
 using System.Xml.Serialization;
-using PeldaviaCom.Logging;
 
 namespace WebPrintService
 {
@@ -61,6 +60,11 @@ namespace WebPrintService
         public WebPrintWork[] GetPendingWorks()
         {
             return WebPrintWorker.GetPendingWorks();
+        }
+
+        public void AppendWork(string method, string url, byte[] postData)
+        {
+            WebPrintWorker.AppendWork(method, url, postData);
         }
 
         public void ReportError(string message)

@@ -92,7 +92,7 @@ namespace WebPrintService
         static string GetTempPath()
         {
             string dllPath = Assembly.GetExecutingAssembly().CodeBase;
-            return Path.GetDirectoryName(dllPath.Replace("file:///", "")) + "\\";
+            return Path.GetDirectoryName(new Uri(dllPath).LocalPath) + "\\";
         }
 
         public static void Start()
