@@ -18,11 +18,9 @@ namespace Microsoft.Office.Interop.Excel
 
     public class ApplicationClass : _Application
     {
-        private readonly Workbooks workbooks = new Workbooks();
-
         public bool Visible { get; set; }
         public bool DisplayAlerts { get; set; } = true;
-        public Workbooks Workbooks => workbooks;
+        public Workbooks Workbooks { get; } = new Workbooks();
         public int Hwnd => 0;
 
         public void Quit()

@@ -35,6 +35,8 @@ namespace WebPrintService.Tests
         [Fact]
         public void SettingsSavedThroughTheWindowComeBackFromTheFile()
         {
+            fixture.Server.ActiveConfigForm();
+            ServerFixture.WaitFor(() => fixture.OnUiThread(() => fixture.Form.Visible), "the window to show");
             fixture.OnUiThread(() =>
             {
                 fixture.Form.checkBoxRunWhenStart.Checked = true;
@@ -44,6 +46,7 @@ namespace WebPrintService.Tests
                 fixture.Form.buttonSave.PerformClick();
                 return 0;
             });
+            Assert.False(fixture.OnUiThread(() => fixture.Form.Visible));
 
             WebPrintConfig saved = WebPrintConfig.Load(null);
             Assert.Equal("http://localhost/template/", saved.OfficeTemplateUrl);
