@@ -78,7 +78,7 @@ namespace WebPrintService
                     {
                         BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                         BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
-                        serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+                        serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
                         IDictionary hsTable = new Hashtable();
                         hsTable["portName"] = @"CivWebPrint";
                         hsTable["name"] = "CivWebPrintServer";
@@ -190,7 +190,7 @@ namespace WebPrintService
                 {
                     BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                     BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
-                    serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+                    serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
                     IDictionary hsTable = new Hashtable();
                     hsTable["portName"] = @"CivWebPrintClient" + Process.GetCurrentProcess().Id;
                     hsTable["name"] = "CivWebPrintClient";
@@ -209,7 +209,7 @@ namespace WebPrintService
             {
                 BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                 BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
-                serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+                serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
                 IDictionary hsTable = new Hashtable();
                 hsTable["name"] = "client";
                 hsTable["port"] = 0;

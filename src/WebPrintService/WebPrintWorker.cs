@@ -99,6 +99,7 @@ namespace WebPrintService
         {
             if (printThread != null) return;
 
+            stopEvent.Reset();
             printThread = new Thread(Run);
             printThread.Start();
         }
@@ -176,10 +177,10 @@ namespace WebPrintService
                     if (ShowErrorWindow != null) ShowErrorWindow("请求失败：" + currentWork.Method.ToUpper() + " - " + currentWork.Url + "。错误信息：" + ex.Message);
                     continue;
                 }
+                string filePath = Path.ChangeExtension(GetTempPath() + Guid.NewGuid(), ".xml");
                 try
                 {
                     // 保存到临时文件中
-                    string filePath = Path.ChangeExtension(GetTempPath() + Guid.NewGuid(), ".xml");
                     using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
                     {
                         fs.Write(bytes, 0, bytes.Length);
@@ -241,7 +242,7 @@ namespace WebPrintService
                                 {
                                     if (UpdateStateWindow != null) UpdateStateWindow("正在打印, 请稍候...");
                                 }
-                                PrintExcel(filePath, config.PrinterName);
+                                bSuccess = PrintExcel(filePath, config.PrinterName);
                             }
                             break;
                     }
@@ -253,7 +254,14 @@ namespace WebPrintService
                     {
                         if (HideStateWindow != null) HideStateWindow("打印完毕");
                     }
-
+                }
+                catch (Exception ex)
+                {
+                    if (HideStateWindow != null) HideStateWindow(null);
+                    if (ShowErrorWindow != null) ShowErrorWindow("打印失败：" + currentWork.Method.ToUpper() + " - " + currentWork.Url + "。错误信息：" + ex.Message);
+                }
+                try
+                {
                     // 删除临时文件
                     File.Delete(filePath);
                 }
@@ -267,9 +275,10 @@ namespace WebPrintService
         static bool PrintWord(string filePath, string printerName, bool printPreview)
         {
             // 使用 Word 打印
+            dynamic wordApp = null;
             try
             {
-                dynamic wordApp = Activator.CreateInstance(GetWordType());
+                wordApp = Activator.CreateInstance(GetWordType());
                 wordApp.DisplayAlerts = 0;
                 if (printPreview)
                 {
@@ -303,11 +312,12 @@ namespace WebPrintService
             catch (Exception ex)
             {
                 if (ShowErrorWindow != null) ShowErrorWindow(ex.Message);
+                if (wordApp != null) wordApp.Quit(0); // 关闭 Word，不保存更改
                 return false;
             }
         }
 
-        static void PrintExcel(string filePath, string printerName)
+        static bool PrintExcel(string filePath, string printerName)
         {
             // 使用 Excel 打印
             try
@@ -322,14 +332,16 @@ namespace WebPrintService
                     Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                     Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                     Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                bool bSuccess = true;
                 try
                 {
                     // 打印
                     excelWorkbook.PrintOut(Type.Missing, Type.Missing, Type.Missing, Type.Missing, printerName, Type.Missing, Type.Missing, Type.Missing);
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    if (ShowErrorWindow != null) ShowErrorWindow(ex.Message);
+                    bSuccess = false;
                 }
                 // 关闭
                 excelWorkbook.Close(false, Type.Missing, Type.Missing);
@@ -339,10 +351,13 @@ namespace WebPrintService
                 excelApp = null;
                 // 根据起始时间和结束时间强制杀死 Excel 进程
                 ForceQuitExcel(start, end);
+                return bSuccess;
             }
             catch (Exception ex)
             {
                 WebPrintServer.WriteError("文件打印异常：" + filePath + "，打印机：" + printerName + "，异常信息：" + ex.Message);
+                if (ShowErrorWindow != null) ShowErrorWindow(ex.Message);
+                return false;
             }
         }
 
@@ -355,7 +370,7 @@ namespace WebPrintService
                 for (int i = 0; i < arrayProcess.Length; i++)
                 {
                     Process excel = arrayProcess[i];
-                    if (excel.StartTime < start || excel.StartTime > end)
+                    if (excel.ProcessName.ToLower() != "excel" || excel.StartTime < start || excel.StartTime > end)
                     {
                         continue;
                     }
@@ -407,7 +422,7 @@ namespace WebPrintService
             {
                 using (Process p = Process.Start(info))
                 {
-                    if (!manualPrint)
+                    if (!manualPrint && p != null)
                     {
                         if (!p.WaitForExit(120000)) p.Kill();
                     }
@@ -417,6 +432,7 @@ namespace WebPrintService
             {
                 WebPrintServer.Instance.ReportError("打开失败：" + filePath + "。错误信息：" + ex.Message);
             }
+            SetDefaultPrinter(defaultPrinterName);
         }
     }
 }

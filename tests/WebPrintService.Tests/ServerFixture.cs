@@ -96,7 +96,7 @@ namespace WebPrintService.Tests
     }
 
     /// <summary>
-    /// A loopback web server: answers each path with the document of that name, records what it
+    /// A loopback web server: answers each path with the document of that name (plain text for ".txt"), records what it
     /// was sent, and holds "/held/" requests until Release.
     /// </summary>
     public class DocumentServer : IDisposable
@@ -128,7 +128,8 @@ namespace WebPrintService.Tests
                 string body = new StreamReader(context.Request.InputStream).ReadToEnd();
                 lock (Requests) Requests.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + body);
                 if (context.Request.Url.AbsolutePath.StartsWith("/held/")) release.WaitOne();
-                byte[] bytes = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath.EndsWith("word.xml") ? WordDocument : Workbook);
+                string path = context.Request.Url.AbsolutePath;
+                byte[] bytes = Encoding.UTF8.GetBytes(path.EndsWith(".txt") ? "Not XML" : path.EndsWith("word.xml") ? WordDocument : Workbook);
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text;
 using Microsoft.Win32;
@@ -66,6 +67,9 @@ namespace WebPrintService.Tests
         {
             using (var documents = new DocumentServer())
             {
+                // A worker started again after a stop still prints.
+                WebPrintWorker.Stop();
+                WebPrintWorker.Start();
                 fixture.TakeEvents();
                 fixture.Server.AppendWork("POST", documents.Url + "book.xml", Encoding.UTF8.GetBytes("id=7"));
 
@@ -87,6 +91,21 @@ namespace WebPrintService.Tests
             Assert.Equal(new[] { "Show:正在请求...", "Hide:" }, events.Take(2));
             Assert.StartsWith("Error:请求失败：GET - http://127.0.0.1:1/book.xml。错误信息：", events[2]);
             fixture.CloseMessageBoxes();
+
+            // A reply that is not XML fails the same way, and its temporary file is removed.
+            using (var documents = new DocumentServer())
+            {
+                string folder = Path.GetDirectoryName(typeof(FormConfig).Assembly.Location);
+                int files = Directory.GetFiles(folder).Length;
+                fixture.Server.AppendWork("GET", documents.Url + "page.txt", null);
+
+                ServerFixture.WaitFor(() => fixture.Events.Any(e => e.StartsWith("Error:")), "the error");
+                events = fixture.TakeEvents();
+                Assert.Equal(new[] { "Show:正在请求...", "Hide:" }, events.Take(2));
+                Assert.StartsWith("Error:打印失败：GET - " + documents.Url + "page.txt。错误信息：", events[2]);
+                Assert.Equal(files, Directory.GetFiles(folder).Length);
+                fixture.CloseMessageBoxes();
+            }
         }
 
         [Fact]
