@@ -96,8 +96,8 @@ namespace WebPrintService.Tests
     }
 
     /// <summary>
-    /// A loopback web server: answers each path with the document of that name (plain text for ".txt"), records what it
-    /// was sent, and holds "/held/" requests until Release.
+    /// A loopback web server: answers each path with the document of that name (plain text for
+    /// ".txt"), records what it was sent, and holds "/held/" requests until Release.
     /// </summary>
     public class DocumentServer : IDisposable
     {
