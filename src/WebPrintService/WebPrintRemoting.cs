@@ -153,7 +153,7 @@ namespace WebPrintService
 
         public static void InitializeClient(string host)
         {
-            if (protocal != null)
+            if (protocol != null)
             {
                 return;
             }
@@ -197,7 +197,7 @@ namespace WebPrintService
                     hsTable["authorizedGroup"] = "Everyone";
                     var channel = new IpcChannel(hsTable, clientProvider, serverProvider);
                     ChannelServices.RegisterChannel(channel, false);
-                    protocal = "ipc";
+                    protocol = "ipc";
                     clientIpcChannel = channel;
                 }
             }
@@ -205,7 +205,7 @@ namespace WebPrintService
             {
                 throw;
             }
-            if (protocal == null)
+            if (protocol == null)
             {
                 BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                 BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
@@ -215,7 +215,7 @@ namespace WebPrintService
                 hsTable["port"] = 0;
                 var channel = new TcpChannel(hsTable, clientProvider, serverProvider);
                 ChannelServices.RegisterChannel(channel, false);
-                protocal = "tcp";
+                protocol = "tcp";
                 clientTcpChannel = channel;
             }
         }       
@@ -246,26 +246,26 @@ namespace WebPrintService
             catch
             {
             }
-            protocal = null;
+            protocol = null;
             clientTcpChannel = null;
             clientIpcChannel = null;
         }
 
-        private static string protocal = null;
+        private static string protocol = null;
 
         public static bool IsClientInitialized()
         {
-            return protocal != null ? true : false;
+            return protocol != null;
         }
 
         public static WebPrintServer GetServer(string host, string port)
         {
-            if (protocal == null)
+            if (protocol == null)
                 throw new InvalidOperationException("先调用 InitializeClient() 初始化");
             try
             {
                 WebPrintServer server = null;
-                switch (protocal)
+                switch (protocol)
                 {
                     case "ipc":
                         server = (WebPrintServer)Activator.GetObject(typeof(WebPrintServer), "ipc://" + port + @"/Server");
